@@ -19,6 +19,13 @@ sealed class GelAbstract : AbstractPhysicalObject
         hue = 1f;
     }
 
+    public override void Realize()
+    {
+        base.Realize();
+        if (realizedObject == null)
+            realizedObject = new Gel(this);
+    }
+
     public override string ToString()
     {
         // Field order here must match the indices Parse reads back: hue, saturation, scaleX,
