@@ -28,7 +28,7 @@ internal sealed class YellowSlimeCritob : Critob
         LoadedPerformanceCost = 40f;
         SandboxPerformanceCost = new SandboxPerformanceCost(0.4f, 0.4f);
         ShelterDanger = Fisobs.Creatures.ShelterDanger.Safe;
-        CreatureName = "Yello Slime";
+        CreatureName = "Yellow Slime";
         // A kill scores 3 by default, half the green slime's 6.
         RegisterUnlock(KillScore.Configurable(3), YellowSlimeUnlock);
     }
