@@ -235,7 +235,7 @@ namespace Slimes
             {
                 newContainer = rCam.ReturnFContainer("Midground");
             }
-            for (int i = 0; i < body.GetLength(0); i++)
+            for (int i = 0; i < sLeaser.sprites.Length; i++)
             {
                 newContainer.AddChild(sLeaser.sprites[i]);
             }

@@ -129,10 +129,6 @@ public class SlimeAI : ArtificialIntelligence, Creature.IUseARelationshipTracker
 			idleBordomCountdown--;
 		if (idleBordomCountdown <= 0)
 			getNewIdlePos(20);
-		// Behavior is reset to Idle every tick before the utility check, so within this method it
-		// is never Hunt at the test below; only the utility comparer can select a non-idle mode
-		// each frame.
-		behavior = Behavior.Idle;
 		// Allow paths the slime could not return from when it is stranded, has no den, cannot get
 		// back from the den, or the threat is near maximum, so fleeing is not blocked by den
 		// safety.
@@ -140,20 +136,21 @@ public class SlimeAI : ArtificialIntelligence, Creature.IUseARelationshipTracker
 		// Threat weight scales with how dangerous the current tile is: threat 0.1 maps to weight
 		// 0.1, threat 2 to weight 1, eased by the 0.5 exponent.
 		utilityComparer.GetUtilityTracker(threatTracker).weight = Custom.LerpMap(threatTracker.ThreatOfTile(creature.pos, true), 0.1f, 2f, 0.1f, 1f, 0.5f);
-		// When no module reaches 0.02 utility the slime stays Idle; because behavior was just set
-		// to Idle, the inner reset of idleBordomCountdown to 120 cannot run here.
+		// When no module reaches 0.02 utility, and a hunting slime has no prey left, the slime goes
+		// Idle; coming back to Idle from another mode resets idleBordomCountdown to 120.
 		if (utilityComparer.HighestUtility() < 0.02f && (!(behavior == Behavior.Hunt) || preyTracker.MostAttractivePrey == null))
 		{
             if (behavior != Behavior.Idle)
             {
                 idleBordomCountdown = 120;
             }
+            behavior = Behavior.Idle;
         }
         else
 		{
 			AIModule highestUtilityModule = utilityComparer.HighestUtilityModule();
 			// Priority when a module wins: StuckTracker, then RainTracker, then ThreatTracker,
-			// then PreyTracker; any other module leaves behavior as Idle.
+			// then PreyTracker; any other module leaves behavior as it was.
 			behavior = ((highestUtilityModule is StuckTracker) ? Behavior.GetUnstuck : ((!(highestUtilityModule is RainTracker)) ? ((!(highestUtilityModule is ThreatTracker)) ? ((!(highestUtilityModule is PreyTracker)) ? behavior : Behavior.Hunt) : Behavior.Fear) : Behavior.EscapeRain));
 		}
 		if (behavior == Behavior.Idle)
