@@ -179,7 +179,7 @@ public class Tracker : AIModule
         if (room == null)
             return;
         foreach (var other in room.updateList.OfType<Creature>())
-            if (other.abstractCreature != AI.creature && AI.VisualScore(other.mainBodyChunk.pos, 0f) > 0f)
+            if (other.abstractCreature != AI.creature && !other.slatedForDeletion && AI.VisualScore(other.mainBodyChunk.pos, 0f) > 0f)
                 SeeCreature(other.abstractCreature);
     }
 
@@ -404,5 +404,5 @@ public class UtilityComparer : AIModule
 
     public float HighestUtility() => trackers.Count == 0 ? 0f : trackers.Max(t => t.module.Utility() * t.weight);
 
-    public AIModule HighestUtilityModule() => trackers.MaxBy(t => t.module.Utility() * t.weight)?.module;
+    public AIModule HighestUtilityModule() => trackers.Where(t => t.module.Utility() > 0f).MaxBy(t => t.module.Utility() * t.weight)?.module;
 }

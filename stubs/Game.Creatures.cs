@@ -75,6 +75,7 @@ public class Creature : PhysicalObject
     public Creature(AbstractCreature abstractCreature, World world) : base(abstractCreature)
     {
         grasps = new Grasp[abstractCreature.creatureTemplate.grasps];
+        collisionLayer = 1;
         bodyChunks = new[] { new BodyChunk(this, 0, default, 8f, 0.5f) };
     }
 
