@@ -112,7 +112,8 @@ public static class Program
                 foreach (var creature in room.updateList.OfType<Creature>())
                 {
                     string behavior = creature is Slime slime ? slime.AI.behavior.value : "-";
-                    string holds = creature.grasps.FirstOrDefault(g => g != null)?.grabbed.abstractPhysicalObject.type.value ?? "nothing";
+                    var held = creature.grasps.FirstOrDefault(g => g != null)?.grabbed;
+                    string holds = held is Creature prey ? prey.Template.type.value : held?.abstractPhysicalObject.type.value ?? "nothing";
                     Console.WriteLine($"{frame,5} {creature.Template.type.value,-12} tile {creature.abstractCreature.pos.Tile,-9} {behavior,-11} {(creature.dead ? "dead" : "alive"),-5} holds {holds}");
                 }
         }
