@@ -28,7 +28,7 @@ namespace Fisobs.Core
         }
     }
 
-    /// <summary>What critobs and fisobs share: a type, an icon and sandbox unlocks.</summary>
+    /// <summary>What critobs and fisobs share: an icon and sandbox unlocks.</summary>
     public abstract class IContent
     {
         public Icon Icon;
@@ -178,8 +178,7 @@ namespace Fisobs.Creatures
     public enum ShelterDanger
     {
         Safe,
-        Hostile,
-        TooLarge
+        Hostile
     }
 
     public readonly struct SandboxPerformanceCost

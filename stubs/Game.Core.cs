@@ -66,9 +66,7 @@ public struct PathCost
 {
     public enum Legality
     {
-        Allowed,
-        Unwanted,
-        Unallowed
+        Allowed
     }
 
     public float resistance;

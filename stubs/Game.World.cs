@@ -196,7 +196,6 @@ public struct AbstractRoomNode
         public Type(string value, bool register = false) : base(value, register) { }
 
         public static readonly Type Exit = new("Exit", true);
-        public static readonly Type Den = new("Den", true);
     }
 
     public Type type;
@@ -282,13 +281,9 @@ public class AbstractPhysicalObject : AbstractWorldEntity
 
 public class AbstractConsumable : AbstractPhysicalObject
 {
-    public int originRoom, placedObjectIndex;
-
     public AbstractConsumable(World world, AbstractObjectType type, PhysicalObject realizedObject, WorldCoordinate pos, EntityID ID, int originRoom, int placedObjectIndex, object consumableData)
         : base(world, type, realizedObject, pos, ID)
     {
-        this.originRoom = originRoom;
-        this.placedObjectIndex = placedObjectIndex;
     }
 }
 
