@@ -82,6 +82,19 @@ public class SlimeBehaviourTests
     }
 
     [Fact]
+    public void A_slime_alone_idles_and_hops_about_its_floor()
+    {
+        var room = Given.Room();
+        var slime = Given.Spawn<Slime>(room, "yslm", 12);
+
+        Host.Run(room, 300);
+
+        Assert.Equal(SlimeAI.Behavior.Idle, slime.AI.behavior);
+        Assert.Contains(SoundID.Slugcat_Wall_Jump, room.soundsPlayed);
+        Assert.NotEqual(12, slime.abstractCreature.pos.x);
+    }
+
+    [Fact]
     public void A_small_slime_beside_a_slugcat_fears_it_and_hops_away()
     {
         var room = Given.Room();
