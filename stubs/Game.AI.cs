@@ -22,6 +22,9 @@ public abstract class AIModule
 
     protected Room Room => AI.creature.realizedCreature?.room;
 
+    // A creature can stand on an open tile with a solid tile under it.
+    protected static bool Standable(Room room, IntVector2 tile) => !room.GetTile(tile).Solid && room.GetTile(tile + new IntVector2(0, -1)).Solid;
+
     protected static float TileDistance(WorldCoordinate a, WorldCoordinate b) => Vector2.Distance(a.Tile.ToVector2(), b.Tile.ToVector2());
 }
 
@@ -288,7 +291,7 @@ public class ThreatTracker : AIModule
         var from = threat.BestGuessForPosition();
         var standable = from x in Enumerable.Range(0, room.TileWidth)
                         from y in Enumerable.Range(0, room.TileHeight)
-                        where !room.GetTile(new IntVector2(x, y)).Solid && room.GetTile(new IntVector2(x, y - 1)).Solid
+                        where Standable(room, new IntVector2(x, y))
                         select room.GetWorldCoordinate(new IntVector2(x, y));
         return standable.DefaultIfEmpty(pos).MaxBy(c => TileDistance(c, from));
     }
@@ -339,7 +342,7 @@ public class StuckTracker : AIModule
             var free = from dx in Enumerable.Range(-5, 11)
                        from dy in Enumerable.Range(-5, 11)
                        let tile = here.Tile + new IntVector2(dx, dy)
-                       where (dx != 0 || dy != 0) && room.IsPositionInsideBoundries(tile) && !room.GetTile(tile).Solid && room.GetTile(tile + new IntVector2(0, -1)).Solid
+                       where (dx != 0 || dy != 0) && room.IsPositionInsideBoundries(tile) && Standable(room, tile)
                        select room.GetWorldCoordinate(tile);
             unstuckGoalPosition = free.DefaultIfEmpty(here).MinBy(c => TileDistance(c, here));
         }
