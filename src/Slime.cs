@@ -402,14 +402,13 @@ namespace Slimes
             if (spitCount <= 0)
             {
                 Vector2 targetPos = AI.aimForChunk.pos;
-                // The shot is aimed along the line to the chunk, raised more the farther the chunk is,
-                // and fired at speed 44.
+                // The shot travels along the straight line to the aimed chunk at speed 44.
                 Vector2 horizontalDir = Custom.DirVec(firstChunk.pos, targetPos).normalized;
                 float tileDistance = Vector2.Distance(firstChunk.pos, targetPos);
                 Vector2 upwardAddition = new Vector2(0f, Mathf.Lerp(0f, 1f, Mathf.InverseLerp(0f, 300f, tileDistance)));
                 Vector2 shootDir = (horizontalDir + upwardAddition).normalized;
 
-                room.AddObject(new SlimeSpit(firstChunk.pos, shootDir * 44f, this));
+                room.AddObject(new SlimeSpit(firstChunk.pos, horizontalDir * 44f, this));
                 if (spitTimes < setSpitTimes - 1)
                 {
                     spitCount = creatureType == "Red Slime" ? 10 : 15;

@@ -63,20 +63,23 @@ public class GelTests
     }
 
     [Fact]
-    public void A_spit_stuns_the_first_creature_it_hits_and_is_gone()
+    public void A_blue_slime_stuns_a_slugcat_with_its_spit_before_it_reaches_it()
     {
         var room = Given.Room();
         var slugcat = Given.Slugcat(room, 14);
-        var owner = Given.Spawn<Slime>(room, "pslm", 8);
-        room.Update();
-        var spit = new SlimeSpit(owner.firstChunk.pos, new Vector2(44f, 2f), owner);
-        room.AddObject(spit);
+        var slime = Given.Spawn<Slime>(room, "bslm", 6);
 
-        Host.Run(room, 3);
+        SlimeSpit first = null;
+        for (int i = 0; i < 200 && slugcat.Consious; i++)
+        {
+            Host.Run(room, 1);
+            first ??= room.updateList.OfType<SlimeSpit>().FirstOrDefault();
+        }
 
         Assert.False(slugcat.Consious);
-        Assert.True(owner.Consious);
-        Assert.DoesNotContain(spit, room.updateList);
+        Assert.True(Vector2.Distance(slime.firstChunk.pos, slugcat.firstChunk.pos) > 100f);
+        Assert.Null(slime.grasps[0]);
+        Assert.DoesNotContain(first, room.updateList);
     }
 
     [Fact]

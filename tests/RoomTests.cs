@@ -314,8 +314,7 @@ public class HuntingTests
             {
                 shots++;
                 var target = slime.AI.aimForChunk.pos;
-                var aim = (Custom.DirVec(spit.pos, target) + new Vector2(0f, Mathf.InverseLerp(0f, 300f, Vector2.Distance(spit.pos, target)))).normalized;
-                Assert.True(Vector2.Distance(aim * 44f, spit.vel) < 0.01f);
+                Assert.True(Vector2.Distance(Custom.DirVec(spit.pos, target) * 44f, spit.vel) < 0.01f);
                 if (shots == 1)
                     Assert.Equal((1, 15), (slime.spitTimes, slime.spitCount));
             }
