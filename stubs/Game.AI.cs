@@ -364,7 +364,7 @@ public class StuckTracker : AIModule
         var tile = AI.creature.pos.Tile;
         framesOnTile = tile == lastTile && !satisfiedWithThisPosition ? framesOnTile + 1 : 0;
         lastTile = tile;
-        if (Room != null && framesOnTile > 0)
+        if (Room != null && Utility() > 0f)
             getUnstuckPosCalculator?.Update();
     }
 

@@ -114,12 +114,7 @@ public class Creature : PhysicalObject
     public virtual void SpitOutOfShortCut(IntVector2 pos, Room newRoom, bool spitOutAllSticks)
     {
         inShortcut = false;
-        newRoom.AddObject(this);
-        foreach (var chunk in bodyChunks)
-        {
-            chunk.pos = chunk.lastPos = newRoom.MiddleOfTile(pos);
-            chunk.vel = Vector2.zero;
-        }
+        PlaceAtTile(newRoom, pos);
     }
 
     public void Stun(int st) => stun = Math.Max(stun, st);

@@ -404,12 +404,15 @@ public class PhysicalObject : UpdatableAndDeletable
     }
 
     /// <summary>Puts the object into a room at the middle of its abstract tile.</summary>
-    public virtual void PlaceInRoom(Room placeRoom)
+    public virtual void PlaceInRoom(Room placeRoom) => PlaceAtTile(placeRoom, abstractPhysicalObject.pos.Tile);
+
+    // Adds the object to the room with every chunk at rest in the middle of the tile.
+    protected void PlaceAtTile(Room placeRoom, IntVector2 tile)
     {
         placeRoom.AddObject(this);
         foreach (var chunk in bodyChunks)
         {
-            chunk.pos = chunk.lastPos = placeRoom.MiddleOfTile(abstractPhysicalObject.pos);
+            chunk.pos = chunk.lastPos = placeRoom.MiddleOfTile(tile);
             chunk.vel = Vector2.zero;
         }
     }
