@@ -63,26 +63,6 @@ public class GelTests
     }
 
     [Fact]
-    public void A_blue_slime_stuns_a_slugcat_with_its_spit_before_it_reaches_it()
-    {
-        var room = Given.Room();
-        var slugcat = Given.Slugcat(room, 14);
-        var slime = Given.Spawn<Slime>(room, "bslm", 6);
-
-        SlimeSpit first = null;
-        for (int i = 0; i < 200 && slugcat.Consious; i++)
-        {
-            Host.Run(room, 1);
-            first ??= room.updateList.OfType<SlimeSpit>().FirstOrDefault();
-        }
-
-        Assert.False(slugcat.Consious);
-        Assert.True(Vector2.Distance(slime.firstChunk.pos, slugcat.firstChunk.pos) > 100f);
-        Assert.Null(slime.grasps[0]);
-        Assert.DoesNotContain(first, room.updateList);
-    }
-
-    [Fact]
     public void Drawing_a_slime_fails_when_its_atlas_lacks_the_slime_element()
     {
         var folder = Directory.CreateTempSubdirectory();

@@ -323,6 +323,26 @@ public class HuntingTests
         Assert.Equal((2, 0), (shots, slime.spitTimes));
         Assert.InRange(slime.spitCount, 120, 239);
     }
+
+    [Fact]
+    public void A_blue_slime_stuns_a_slugcat_with_its_spit_before_it_reaches_it()
+    {
+        var room = Given.Room();
+        var slugcat = Given.Slugcat(room, 14);
+        var slime = Given.Spawn<Slime>(room, "bslm", 6);
+
+        SlimeSpit first = null;
+        for (int i = 0; i < 200 && slugcat.Consious; i++)
+        {
+            Host.Run(room, 1);
+            first ??= room.updateList.OfType<SlimeSpit>().FirstOrDefault();
+        }
+
+        Assert.False(slugcat.Consious);
+        Assert.True(Vector2.Distance(slime.firstChunk.pos, slugcat.firstChunk.pos) > 100f);
+        Assert.Null(slime.grasps[0]);
+        Assert.DoesNotContain(first, room.updateList);
+    }
 }
 
 public class DeathTests
