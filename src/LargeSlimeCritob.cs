@@ -50,14 +50,14 @@ namespace Slimes
 
         public override CreatureTemplate CreateTemplate()
         {
-            // Pathing comes from the Yeek prebaked map from MoreSlugcats. The type is referenced
-            // directly, outside the ModManager.MSC check used further down.
+            // Pathing comes from the Yeek prebaked map while MoreSlugcats is on, as with the
+            // ModManager.MSC check used further down, and from the green lizard's otherwise.
             var t = new CreatureFormula(this)
             {
                 DefaultRelationship = new CreatureTemplate.Relationship(CreatureTemplate.Relationship.Type.Eats, 0.5f),
                 HasAI = true,
                 InstantDeathDamage = 1.3f,
-                Pathing = PreBakedPathing.Ancestral(MoreSlugcatsEnums.CreatureTemplateType.Yeek),
+                Pathing = PreBakedPathing.Ancestral(ModManager.MSC ? MoreSlugcatsEnums.CreatureTemplateType.Yeek : CreatureTemplate.Type.GreenLizard),
                 TileResistances = new()
                 {
                     Air = new(1f, PathCost.Legality.Allowed),

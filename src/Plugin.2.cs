@@ -49,7 +49,7 @@ sealed class PinkSlimeCritob : Critob
             DefaultRelationship = new CreatureTemplate.Relationship(CreatureTemplate.Relationship.Type.Ignores, 0.25f),
             HasAI = true,
             InstantDeathDamage = 1f,
-            Pathing = PreBakedPathing.Ancestral(MoreSlugcatsEnums.CreatureTemplateType.Yeek),
+            Pathing = PreBakedPathing.Ancestral(ModManager.MSC ? MoreSlugcatsEnums.CreatureTemplateType.Yeek : CreatureTemplate.Type.GreenLizard),
             TileResistances = new()
             {
                 Air = new(1, PathCost.Legality.Allowed),
@@ -293,7 +293,7 @@ sealed class BlueSlimeCritob : Critob
             DefaultRelationship = new CreatureTemplate.Relationship(CreatureTemplate.Relationship.Type.Ignores, 0.25f),
             HasAI = true,
             InstantDeathDamage = 1.3f,
-            Pathing = PreBakedPathing.Ancestral(MoreSlugcatsEnums.CreatureTemplateType.Yeek),
+            Pathing = PreBakedPathing.Ancestral(ModManager.MSC ? MoreSlugcatsEnums.CreatureTemplateType.Yeek : CreatureTemplate.Type.GreenLizard),
             TileResistances = new()
             {
                 Air = new(1, PathCost.Legality.Allowed),

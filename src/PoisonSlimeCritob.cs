@@ -67,7 +67,7 @@ namespace Slimes
                 DefaultRelationship = new CreatureTemplate.Relationship(CreatureTemplate.Relationship.Type.Ignores, 0.25f),
                 HasAI = true,
                 InstantDeathDamage = 1f,
-                Pathing = PreBakedPathing.Ancestral(MoreSlugcatsEnums.CreatureTemplateType.Yeek),
+                Pathing = PreBakedPathing.Ancestral(ModManager.MSC ? MoreSlugcatsEnums.CreatureTemplateType.Yeek : CreatureTemplate.Type.GreenLizard),
                 TileResistances = new()
                 {
                     Air = new(1f, PathCost.Legality.Allowed),

@@ -51,7 +51,7 @@ namespace Slimes
                 DefaultRelationship = new CreatureTemplate.Relationship(CreatureTemplate.Relationship.Type.Eats, 0.5f),
                 HasAI = true,
                 InstantDeathDamage = 1.3f,
-                Pathing = PreBakedPathing.Ancestral(MoreSlugcatsEnums.CreatureTemplateType.Yeek),
+                Pathing = PreBakedPathing.Ancestral(ModManager.MSC ? MoreSlugcatsEnums.CreatureTemplateType.Yeek : CreatureTemplate.Type.GreenLizard),
                 TileResistances = new()
                 {
                     Air = new(1f, PathCost.Legality.Allowed),

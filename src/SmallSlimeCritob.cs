@@ -71,7 +71,7 @@ namespace Slimes
                 DefaultRelationship = new CreatureTemplate.Relationship(CreatureTemplate.Relationship.Type.Ignores, 0.25f),
                 HasAI = true,
                 InstantDeathDamage = 1f,
-                Pathing = PreBakedPathing.Ancestral(MoreSlugcatsEnums.CreatureTemplateType.Yeek),
+                Pathing = PreBakedPathing.Ancestral(ModManager.MSC ? MoreSlugcatsEnums.CreatureTemplateType.Yeek : CreatureTemplate.Type.GreenLizard),
                 TileResistances = new()
                 {
                     Air = new(1f, PathCost.Legality.Allowed),
@@ -110,8 +110,8 @@ namespace Slimes
             // formula produced.
             var crit = critReturn.IntoTemplate();
 
-            // The slime keeps Yeek pathing, so the movement cost of corridors (3) and of water is
-            // set here rather than learned from that creature.
+            // The slime keeps Yeek (or green lizard) pathing, so the movement cost of corridors (3)
+            // and of water is set here rather than learned from that creature.
             crit.offScreenSpeed = 0.1f;
             crit.abstractedLaziness = patience;
             crit.roamBetweenRoomsChance = 0.07f;

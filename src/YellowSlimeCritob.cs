@@ -39,7 +39,7 @@ internal sealed class YellowSlimeCritob : Critob
             DefaultRelationship = new CreatureTemplate.Relationship(CreatureTemplate.Relationship.Type.Ignores, 0.25f),
             HasAI = true,
             InstantDeathDamage = 2f,
-            Pathing = PreBakedPathing.Ancestral(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.Yeek),
+            Pathing = PreBakedPathing.Ancestral(ModManager.MSC ? MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.Yeek : CreatureTemplate.Type.GreenLizard),
             TileResistances = new TileResist
             {
                 Air = new PathCost(1f, PathCost.Legality.Allowed),

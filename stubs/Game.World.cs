@@ -110,11 +110,11 @@ public static class StaticWorld
     static readonly CreatureTemplate.Type[] quantified =
         { CreatureTemplate.Type.Fly, CreatureTemplate.Type.Leech, CreatureTemplate.Type.SeaLeech, CreatureTemplate.Type.Spider };
 
-    /// <summary>Makes a template for each of the game's creatures, then lets Fisobs add its own and their relationships.</summary>
+    /// <summary>Makes a template for each of the game's creatures (MoreSlugcats ones while it is on), then lets Fisobs add its own and their relationships.</summary>
     public static void InitStaticWorld()
     {
         var gameTypes = typeof(CreatureTemplate.Type).GetFields(BindingFlags.Public | BindingFlags.Static)
-            .Concat(typeof(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType).GetFields(BindingFlags.Public | BindingFlags.Static))
+            .Concat(ModManager.MSC ? typeof(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType).GetFields(BindingFlags.Public | BindingFlags.Static) : Array.Empty<FieldInfo>())
             .Select(f => (CreatureTemplate.Type)f.GetValue(null));
         creatureTemplates = gameTypes.Select(type => new CreatureTemplate(type, type.value, new(CreatureTemplate.Relationship.Type.Ignores, 0f))
         {

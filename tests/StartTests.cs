@@ -42,7 +42,7 @@ public class StartTests
         var green = StaticWorld.GetCreatureTemplate(Type("GreenSlime"));
         Assert.True(green.AI);
         Assert.Equal((1.3f, 3f, 1.2f, 5f), (green.instantDeathDamageLimit, green.baseDamageResistance, green.baseStunResistance, green.damageResistances[Creature.DamageType.Blunt]));
-        Assert.Equal((3f, MoreSlugcatsEnums.CreatureTemplateType.Yeek), (green.pathingPreferencesTiles["Corridor"].resistance, green.preBakedPathingAncestor));
+        Assert.Equal((3f, CreatureTemplate.Type.GreenLizard), (green.pathingPreferencesTiles["Corridor"].resistance, green.preBakedPathingAncestor));
         Assert.Equal((1f, 0.6f, 1, 800f), (green.bodySize, green.dangerousToPlayer, green.grasps, green.visualRadius));
         Assert.True(StaticWorld.GetCreatureTemplate(Type("SmallSlime")).smallCreature);
 
@@ -62,14 +62,15 @@ public class StartTests
     }
 
     [Fact]
-    public void MoreSlugcats_relationships_are_set_only_while_it_is_on()
+    public void MoreSlugcats_pathing_and_relationships_are_used_only_while_it_is_on()
     {
         try
         {
             Host.StartRoom();
-            Assert.Equal(CreatureTemplate.Relationship.Type.Ignores, Relation("GreenSlime", MoreSlugcatsEnums.CreatureTemplateType.SlugNPC).type);
+            Assert.DoesNotContain(MoreSlugcatsEnums.CreatureTemplateType.SlugNPC, StaticWorld.GetCreatureTemplate(Type("GreenSlime")).relationships.Keys);
             ModManager.MSC = true;
             Host.StartRoom();
+            Assert.Equal(MoreSlugcatsEnums.CreatureTemplateType.Yeek, StaticWorld.GetCreatureTemplate(Type("SmallSlime")).preBakedPathingAncestor);
             Assert.Equal(new CreatureTemplate.Relationship(CreatureTemplate.Relationship.Type.Eats, 0.6f), Relation("GreenSlime", MoreSlugcatsEnums.CreatureTemplateType.SlugNPC));
             Assert.Equal(CreatureTemplate.Relationship.Type.Afraid, Relation("SlugNPC", Type("GreenSlime")).type);
         }
