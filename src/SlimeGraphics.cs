@@ -124,9 +124,9 @@ namespace Slimes
             {
                 wasInAir = false;
                 dropOnGround = true;
-                // Landing sound volume comes from the stored vertical velocity and is kept between
-                // 1 and 10.
-                slm.room.PlaySound(SoundID.Slugcat_Roll_Init, slm.bodyChunks[0], false, Mathf.Clamp(fallSpeed * 2.5f, 1f, 10f), 1.5f);
+                // Landing sound volume comes from the stored (negative) vertical velocity's size and
+                // is kept between 1 and 10.
+                slm.room.PlaySound(SoundID.Slugcat_Roll_Init, slm.bodyChunks[0], false, Mathf.Clamp(-fallSpeed * 2.5f, 1f, 10f), 1.5f);
             }
             if (dropOnGround)
             {

@@ -207,10 +207,10 @@ public class SlimeAI : ArtificialIntelligence, Creature.IUseARelationshipTracker
             if (preyTracker.MostAttractivePrey != null)
             {
                 creature.abstractAI.SetDestination(preyTracker.MostAttractivePrey.BestGuessForPosition());
-                if (slime.canSpit)
+                if (slime.canSpit && preyTracker.MostAttractivePrey.representedCreature.realizedCreature != null)
                 {
                     // Picks a random body chunk of the prey to aim at; this reads the realized
-                    // creature, so the prey must be realized while tracked.
+                    // creature, so the aim is kept while the prey is not realized.
                     int id = UnityEngine.Random.Range(0, preyTracker.MostAttractivePrey.representedCreature.realizedCreature.bodyChunks.Length);
                     aimForChunk = preyTracker.MostAttractivePrey.representedCreature.realizedCreature.bodyChunks[id];
                 }

@@ -325,6 +325,18 @@ public class HuntingTests
     }
 
     [Fact]
+    public void A_spitting_slime_keeps_hunting_prey_that_is_no_longer_realized()
+    {
+        var (slime, slugcat) = Hunting("bslm", "Slugcat");
+        slugcat.room = null;
+        slugcat.abstractCreature.realizedObject = null;
+        Host.Run(slime.room, 30);
+
+        Assert.Equal(SlimeAI.Behavior.Hunt, slime.AI.behavior);
+        Assert.Equal(slugcat.abstractCreature.pos, slime.abstractCreature.abstractAI.destination);
+    }
+
+    [Fact]
     public void A_blue_slime_stuns_a_slugcat_with_its_spit_before_it_reaches_it()
     {
         var room = Given.Room();
