@@ -271,7 +271,7 @@ namespace Fisobs.Creatures
             {
                 AI = HasAI,
                 instantDeathDamageLimit = InstantDeathDamage,
-                preBakedPathingAncestor = StaticWorld.creatureTemplates.First(a => a.type == Pathing.Ancestor).type,
+                preBakedPathingAncestor = StaticWorld.GetCreatureTemplate(Pathing.Ancestor).type,
                 baseDamageResistance = DamageResistances.Base,
                 baseStunResistance = StunResistances.Base
             };
