@@ -16,11 +16,7 @@ namespace Slimes;
 sealed class BlueSlimeCritob : Critob
 {
     public static readonly CreatureTemplate.Type BlueSlime = new("BlueSlime", register: true);
-    /// <summary>
-    /// The field name says Yellow, but the unlock is registered under the id "BlueSlime", the same
-    /// string as the creature type.
-    /// </summary>
-    public static readonly MultiplayerUnlocks.SandboxUnlockID YellowSlimeUnlock = new("BlueSlime", register: true);
+    public static readonly MultiplayerUnlocks.SandboxUnlockID BlueSlimeUnlock = new("BlueSlime", register: true);
 
 
     public BlueSlimeCritob() : base(BlueSlime)
@@ -36,7 +32,7 @@ sealed class BlueSlimeCritob : Critob
 
 
         // Sandbox unlock definition ("How unlock a critter" and "How many points it gives")
-        RegisterUnlock(KillScore.Configurable(3), YellowSlimeUnlock);
+        RegisterUnlock(KillScore.Configurable(3), BlueSlimeUnlock);
     }
 
 

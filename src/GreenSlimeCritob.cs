@@ -38,7 +38,7 @@ internal sealed class GreenSlimeCritob : Critob
         // Both slimes use the same tile and connection costs. Corridor tiles cost 3 against 1 for
         // every other tile, so paths go through narrow passages only when no open route is under
         // three times as long.
-        CreatureTemplate cc = new CreatureFormula(this)
+        CreatureTemplate template = new CreatureFormula(this)
         {
             DefaultRelationship = new CreatureTemplate.Relationship(CreatureTemplate.Relationship.Type.Ignores, 0.25f),
             HasAI = true,
@@ -67,100 +67,100 @@ internal sealed class GreenSlimeCritob : Critob
         }.IntoTemplate();
         // Values set after IntoTemplate() overwrite what the formula produced, so they must stay
         // below that call.
-        cc.offScreenSpeed = 0.1f;
-        cc.abstractedLaziness = 200;
-        cc.roamBetweenRoomsChance = 0.07f;
+        template.offScreenSpeed = 0.1f;
+        template.abstractedLaziness = 200;
+        template.roamBetweenRoomsChance = 0.07f;
         // bodySize 1 is twice the yellow slime's 0.5.
-        cc.bodySize = 1f;
-        cc.stowFoodInDen = true;
-        cc.shortcutSegments = 2;
-        cc.grasps = 1;
-        cc.visualRadius = 800f;
-        cc.movementBasedVision = 0.65f;
-        cc.communityInfluence = 0.1f;
-        cc.waterRelationship = CreatureTemplate.WaterRelationship.AirAndSurface;
-        cc.waterPathingResistance = 2f;
-        cc.canFly = false;
-        cc.meatPoints = 3;
+        template.bodySize = 1f;
+        template.stowFoodInDen = true;
+        template.shortcutSegments = 2;
+        template.grasps = 1;
+        template.visualRadius = 800f;
+        template.movementBasedVision = 0.65f;
+        template.communityInfluence = 0.1f;
+        template.waterRelationship = CreatureTemplate.WaterRelationship.AirAndSurface;
+        template.waterPathingResistance = 2f;
+        template.canFly = false;
+        template.meatPoints = 3;
         // 0.6 marks this slime as a threat to the player. The yellow slime uses 0.
-        cc.dangerousToPlayer = 0.6f;
-        return cc;
+        template.dangerousToPlayer = 0.6f;
+        return template;
     }
     public override void EstablishRelationships()
     {
         // Rules applied later for the same creature type replace earlier ones. The quantified loop
         // runs first, so the explicit Eats/Fears lines below win over its blanket Ignores.
-        Relationships simul = new(GreenSlime);
-        foreach (CreatureTemplate cc in StaticWorld.creatureTemplates)
+        Relationships relationships = new(GreenSlime);
+        foreach (CreatureTemplate template in StaticWorld.creatureTemplates)
         {
             // Quantified templates are skipped from both sides, so this slime and they pay no
             // attention to each other.
-            if (cc.quantified)
+            if (template.quantified)
             {
-                simul.Ignores(cc.type);
-                simul.IgnoredBy(cc.type);
+                relationships.Ignores(template.type);
+                relationships.IgnoredBy(template.type);
             }
         }
-        simul.Eats(CreatureTemplate.Type.Slugcat, 0.6f);
-        simul.Eats(CreatureTemplate.Type.Scavenger, 0.6f);
-        simul.Eats(CreatureTemplate.Type.LizardTemplate, 0.7f);
-        simul.Eats(CreatureTemplate.Type.BigSpider, 0.5f);
-        simul.Eats(CreatureTemplate.Type.SpitterSpider, 0.5f);
-        simul.Eats(CreatureTemplate.Type.Salamander, 0.7f);
-        simul.Eats(CreatureTemplate.Type.LanternMouse, 0.8f);
-        simul.Eats(CreatureTemplate.Type.TubeWorm, 0.5f);
-        simul.Eats(CreatureTemplate.Type.DropBug, 0.5f);
-        simul.Eats(CreatureTemplate.Type.JetFish, 0.3f);
-        simul.Eats(CreatureTemplate.Type.SmallCentipede, 0.8f);
-        simul.Eats(CreatureTemplate.Type.VultureGrub, 0.8f);
-        simul.Eats(CreatureTemplate.Type.EggBug, 0.5f);
-        simul.Eats(CreatureTemplate.Type.Hazer, 0.8f);
-        simul.Eats(CreatureTemplate.Type.Leech, 0.1f);
-        simul.Eats(CreatureTemplate.Type.SeaLeech, 0.1f);
-        simul.Intimidates(CreatureTemplate.Type.CicadaA, 0.3f);
+        relationships.Eats(CreatureTemplate.Type.Slugcat, 0.6f);
+        relationships.Eats(CreatureTemplate.Type.Scavenger, 0.6f);
+        relationships.Eats(CreatureTemplate.Type.LizardTemplate, 0.7f);
+        relationships.Eats(CreatureTemplate.Type.BigSpider, 0.5f);
+        relationships.Eats(CreatureTemplate.Type.SpitterSpider, 0.5f);
+        relationships.Eats(CreatureTemplate.Type.Salamander, 0.7f);
+        relationships.Eats(CreatureTemplate.Type.LanternMouse, 0.8f);
+        relationships.Eats(CreatureTemplate.Type.TubeWorm, 0.5f);
+        relationships.Eats(CreatureTemplate.Type.DropBug, 0.5f);
+        relationships.Eats(CreatureTemplate.Type.JetFish, 0.3f);
+        relationships.Eats(CreatureTemplate.Type.SmallCentipede, 0.8f);
+        relationships.Eats(CreatureTemplate.Type.VultureGrub, 0.8f);
+        relationships.Eats(CreatureTemplate.Type.EggBug, 0.5f);
+        relationships.Eats(CreatureTemplate.Type.Hazer, 0.8f);
+        relationships.Eats(CreatureTemplate.Type.Leech, 0.1f);
+        relationships.Eats(CreatureTemplate.Type.SeaLeech, 0.1f);
+        relationships.Intimidates(CreatureTemplate.Type.CicadaA, 0.3f);
         // LizardTemplate and Salamander appear both here and in Eats, so each side may hunt the
         // other.
-        simul.EatenBy(CreatureTemplate.Type.LizardTemplate, 0.8f);
-        simul.EatenBy(CreatureTemplate.Type.Salamander, 0.8f);
-        simul.EatenBy(CreatureTemplate.Type.SpitterSpider, 0.6f);
-        simul.EatenBy(CreatureTemplate.Type.DropBug, 1f);
-        simul.EatenBy(CreatureTemplate.Type.Vulture, 0.3f);
-        simul.EatenBy(CreatureTemplate.Type.KingVulture, 0.3f);
-        simul.Fears(CreatureTemplate.Type.BrotherLongLegs, 1f);
-        simul.Fears(CreatureTemplate.Type.DaddyLongLegs, 1f);
-        simul.Fears(CreatureTemplate.Type.Vulture, 0.7f);
-        simul.Fears(CreatureTemplate.Type.KingVulture, 0.9f);
-        simul.Fears(CreatureTemplate.Type.PoleMimic, 0.8f);
-        simul.Fears(CreatureTemplate.Type.TentaclePlant, 0.8f);
-        simul.Fears(CreatureTemplate.Type.MirosBird, 1f);
-        simul.Fears(CreatureTemplate.Type.BigEel, 1f);
-        simul.FearedBy(CreatureTemplate.Type.Spider, 0.6f);
-        simul.FearedBy(CreatureTemplate.Type.BigSpider, 0.6f);
-        simul.FearedBy(CreatureTemplate.Type.Scavenger, 0.4f);
+        relationships.EatenBy(CreatureTemplate.Type.LizardTemplate, 0.8f);
+        relationships.EatenBy(CreatureTemplate.Type.Salamander, 0.8f);
+        relationships.EatenBy(CreatureTemplate.Type.SpitterSpider, 0.6f);
+        relationships.EatenBy(CreatureTemplate.Type.DropBug, 1f);
+        relationships.EatenBy(CreatureTemplate.Type.Vulture, 0.3f);
+        relationships.EatenBy(CreatureTemplate.Type.KingVulture, 0.3f);
+        relationships.Fears(CreatureTemplate.Type.BrotherLongLegs, 1f);
+        relationships.Fears(CreatureTemplate.Type.DaddyLongLegs, 1f);
+        relationships.Fears(CreatureTemplate.Type.Vulture, 0.7f);
+        relationships.Fears(CreatureTemplate.Type.KingVulture, 0.9f);
+        relationships.Fears(CreatureTemplate.Type.PoleMimic, 0.8f);
+        relationships.Fears(CreatureTemplate.Type.TentaclePlant, 0.8f);
+        relationships.Fears(CreatureTemplate.Type.MirosBird, 1f);
+        relationships.Fears(CreatureTemplate.Type.BigEel, 1f);
+        relationships.FearedBy(CreatureTemplate.Type.Spider, 0.6f);
+        relationships.FearedBy(CreatureTemplate.Type.BigSpider, 0.6f);
+        relationships.FearedBy(CreatureTemplate.Type.Scavenger, 0.4f);
         // Slugcats fear it at 0.8. The yellow slime sets no FearedBy for slugcats.
-        simul.FearedBy(CreatureTemplate.Type.Slugcat, 0.8f);
+        relationships.FearedBy(CreatureTemplate.Type.Slugcat, 0.8f);
         // These types exist only when More Slugcats is active, so their rules stay inside this
         // check.
         if (ModManager.MSC)
         {
-            simul.Eats(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.MotherSpider, 0.5f);
-            simul.Eats(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.Yeek, 0.8f);
-            simul.Eats(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.SlugNPC, 0.6f);
-            simul.Eats(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.ScavengerElite, 0.6f);
-            simul.Eats(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.ScavengerKing, 0.6f);
-            simul.Eats(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.JungleLeech, 0.1f);
-            simul.Eats(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.TrainLizard, 0.7f);
-            simul.EatenBy(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.MirosVulture, 0.3f);
-            simul.EatenBy(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.TrainLizard, 0.6f);
-            simul.Fears(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.TerrorLongLegs, 1f);
-            simul.Fears(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.MirosVulture, 1f);
-            simul.Fears(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.HunterDaddy, 1f);
-            simul.Fears(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.StowawayBug, 1f);
-            simul.Fears(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.BigJelly, 1f);
-            simul.Fears(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.Inspector, 0.8f);
-            simul.FearedBy(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.ScavengerElite, 0.4f);
-            simul.FearedBy(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.ScavengerKing, 0.4f);
-            simul.FearedBy(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.SlugNPC, 0.8f);
+            relationships.Eats(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.MotherSpider, 0.5f);
+            relationships.Eats(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.Yeek, 0.8f);
+            relationships.Eats(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.SlugNPC, 0.6f);
+            relationships.Eats(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.ScavengerElite, 0.6f);
+            relationships.Eats(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.ScavengerKing, 0.6f);
+            relationships.Eats(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.JungleLeech, 0.1f);
+            relationships.Eats(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.TrainLizard, 0.7f);
+            relationships.EatenBy(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.MirosVulture, 0.3f);
+            relationships.EatenBy(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.TrainLizard, 0.6f);
+            relationships.Fears(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.TerrorLongLegs, 1f);
+            relationships.Fears(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.MirosVulture, 1f);
+            relationships.Fears(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.HunterDaddy, 1f);
+            relationships.Fears(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.StowawayBug, 1f);
+            relationships.Fears(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.BigJelly, 1f);
+            relationships.Fears(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.Inspector, 0.8f);
+            relationships.FearedBy(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.ScavengerElite, 0.4f);
+            relationships.FearedBy(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.ScavengerKing, 0.4f);
+            relationships.FearedBy(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.SlugNPC, 0.8f);
         }
     }
 

@@ -54,15 +54,15 @@ namespace Slimes
             var baseDamageResistance = 0.2f;
             var baseStunResistance = 1.2f;
             var blunt = 5f;
-            var ariel = 0.5f;
-            var warmBlooded = 0;
+            var explosion = 0.5f;
+            var meatPoints = 0;
             // A body size of 0.5 is used by the game when weighing the slime in grabs and
             // collisions.
             var bodySize = 0.5f;
 
             // With the default set to Ignores, creatures left out of EstablishRelationships leave
             // this slime alone.
-            var critReturn = new CreatureFormula(this)
+            var formula = new CreatureFormula(this)
             {
                 DefaultRelationship = new CreatureTemplate.Relationship(CreatureTemplate.Relationship.Type.Ignores, 0.25f),
                 HasAI = true,
@@ -91,46 +91,46 @@ namespace Slimes
                     // Values are multipliers of Creature.Template.baseDamageResistance and Creature.Template.baseStunResistance
                     // Default damage types are Blunt, Stab, Water, Explosion, Electric, Bite
                     Base = baseDamageResistance,
-                    Explosion = ariel,
+                    Explosion = explosion,
                     Blunt = blunt
                 },
                 StunResistances = new()
                 {
                     Base = baseStunResistance,
-                    Explosion = ariel,
+                    Explosion = explosion,
                     Blunt = blunt
                 }
             };
 
             // The assignments below replace the values IntoTemplate produced.
-            var crit = critReturn.IntoTemplate();
+            var template = formula.IntoTemplate();
 
-            crit.offScreenSpeed = 0.1f;
-            crit.abstractedLaziness = patience;
-            crit.roamBetweenRoomsChance = 0.07f;
-            crit.bodySize = bodySize;
-            crit.stowFoodInDen = true;
-            crit.shortcutSegments = 2;
-            crit.grasps = 1;
-            crit.visualRadius = 800f;
-            crit.movementBasedVision = 0.65f;
-            crit.communityInfluence = 0.1f;
-            crit.waterRelationship = CreatureTemplate.WaterRelationship.AirAndSurface;
-            crit.waterPathingResistance = 2f;
-            crit.canFly = false;
+            template.offScreenSpeed = 0.1f;
+            template.abstractedLaziness = patience;
+            template.roamBetweenRoomsChance = 0.07f;
+            template.bodySize = bodySize;
+            template.stowFoodInDen = true;
+            template.shortcutSegments = 2;
+            template.grasps = 1;
+            template.visualRadius = 800f;
+            template.movementBasedVision = 0.65f;
+            template.communityInfluence = 0.1f;
+            template.waterRelationship = CreatureTemplate.WaterRelationship.AirAndSurface;
+            template.waterPathingResistance = 2f;
+            template.canFly = false;
             // With zero meat points, a predator gains no food from eating it.
-            crit.meatPoints = warmBlooded;
+            template.meatPoints = meatPoints;
 
 
             // Stops the slimes from instantly murdering the slugcat and prevents the game from breaking when removing slimes in dev tools
-            crit.dangerousToPlayer = 0f;
+            template.dangerousToPlayer = 0f;
 
             //Additional variables. Currently only "smallCreature." Turns on rock throwing, making them cowardly, etc.
-            crit.smallCreature = true;
+            template.smallCreature = true;
 
 
             // Return the template
-            return crit;
+            return template;
         }
 
         // Set up the relationships between this creature and other types

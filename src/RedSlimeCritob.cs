@@ -254,7 +254,7 @@ namespace Slimes
         // Create ItemProperties instance corresponding to this creature
         public override ItemProperties Properties(Creature crit)
         {
-            if (crit is Slime @slime) {
+            if (crit is Slime slime) {
                 return new SlimeProperties(slime);
             }
             // Returns null when crit is not a Slime; the ! only silences the nullable warning.

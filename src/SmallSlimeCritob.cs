@@ -57,16 +57,15 @@ namespace Slimes
             // Blunt resistance is 5 against a base of 0.2, so a thrown rock hurts far less than a
             // spear does.
             var blunt = 5f;
-            // The name stands as written; the value is used as the explosion multiplier for both
-            // damage and stun.
-            var ariel = 0.5f;
+            // Used as the explosion multiplier for both damage and stun.
+            var explosion = 0.5f;
             // Passed to meatPoints, so a zero here means a kill gives the eater no food.
-            var warmBlooded = 0;
+            var meatPoints = 0;
             var bodySize = 0.5f;
 
             // The default relationship is Ignores, so any creature not named in
             // EstablishRelationships takes no notice of this slime.
-            var critReturn = new CreatureFormula(this)
+            var formula = new CreatureFormula(this)
             {
                 DefaultRelationship = new CreatureTemplate.Relationship(CreatureTemplate.Relationship.Type.Ignores, 0.25f),
                 HasAI = true,
@@ -95,51 +94,51 @@ namespace Slimes
                     // Values are multipliers of Creature.Template.baseDamageResistance and Creature.Template.baseStunResistance
                     // Default damage types are Blunt, Stab, Water, Explosion, Electric, Bite
                     Base = baseDamageResistance,
-                    Explosion = ariel,
+                    Explosion = explosion,
                     Blunt = blunt
                 },
                 StunResistances = new()
                 {
                     Base = baseStunResistance,
-                    Explosion = ariel,
+                    Explosion = explosion,
                     Blunt = blunt
                 }
             };
 
             // The template fields below are set after IntoTemplate, so they override whatever the
             // formula produced.
-            var crit = critReturn.IntoTemplate();
+            var template = formula.IntoTemplate();
 
             // The slime keeps Yeek (or green lizard) pathing, so the movement cost of corridors (3)
             // and of water is set here rather than learned from that creature.
-            crit.offScreenSpeed = 0.1f;
-            crit.abstractedLaziness = patience;
-            crit.roamBetweenRoomsChance = 0.07f;
-            crit.bodySize = bodySize;
-            crit.stowFoodInDen = true;
+            template.offScreenSpeed = 0.1f;
+            template.abstractedLaziness = patience;
+            template.roamBetweenRoomsChance = 0.07f;
+            template.bodySize = bodySize;
+            template.stowFoodInDen = true;
             // A value of 2 means the slime takes up two segments when passing through a shortcut.
-            crit.shortcutSegments = 2;
+            template.shortcutSegments = 2;
             // One grasp lets the slime hold a single object, such as a fly it eats or stores in
             // its den.
-            crit.grasps = 1;
-            crit.visualRadius = 800f;
-            crit.movementBasedVision = 0.65f;
-            crit.communityInfluence = 0.1f;
-            crit.waterRelationship = CreatureTemplate.WaterRelationship.AirAndSurface;
-            crit.waterPathingResistance = 2f;
-            crit.canFly = false;
-            crit.meatPoints = warmBlooded;
+            template.grasps = 1;
+            template.visualRadius = 800f;
+            template.movementBasedVision = 0.65f;
+            template.communityInfluence = 0.1f;
+            template.waterRelationship = CreatureTemplate.WaterRelationship.AirAndSurface;
+            template.waterPathingResistance = 2f;
+            template.canFly = false;
+            template.meatPoints = meatPoints;
 
 
             // Stops the slimes from instantly murdering the slugcat and prevents the game from breaking when removing slimes in dev tools
-            crit.dangerousToPlayer = 0f;
+            template.dangerousToPlayer = 0f;
 
             //Additional variables. Currently only "smallCreature." Turns on rock throwing, making them cowardly, etc.
-            crit.smallCreature = true;
+            template.smallCreature = true;
 
 
             // Return the template
-            return crit;
+            return template;
         }
 
             // Set up the relationships between this creature and other types

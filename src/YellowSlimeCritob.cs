@@ -34,7 +34,7 @@ internal sealed class YellowSlimeCritob : Critob
     }
     public override CreatureTemplate CreateTemplate()
     {
-        CreatureTemplate cc = new CreatureFormula(this)
+        CreatureTemplate template = new CreatureFormula(this)
         {
             DefaultRelationship = new CreatureTemplate.Relationship(CreatureTemplate.Relationship.Type.Ignores, 0.25f),
             HasAI = true,
@@ -63,96 +63,96 @@ internal sealed class YellowSlimeCritob : Critob
         }.IntoTemplate();
         // These overrides must stay after IntoTemplate(), which would otherwise set its own
         // values.
-        cc.offScreenSpeed = 0.1f;
-        cc.abstractedLaziness = 200;
-        cc.roamBetweenRoomsChance = 0.07f;
+        template.offScreenSpeed = 0.1f;
+        template.abstractedLaziness = 200;
+        template.roamBetweenRoomsChance = 0.07f;
         // Half the green slime's body size.
-        cc.bodySize = .5f;
-        cc.stowFoodInDen = true;
-        cc.shortcutSegments = 2;
-        cc.grasps = 1;
-        cc.visualRadius = 800f;
-        cc.movementBasedVision = 0.65f;
-        cc.communityInfluence = 0.1f;
-        cc.waterRelationship = CreatureTemplate.WaterRelationship.AirAndSurface;
-        cc.waterPathingResistance = 2f;
-        cc.canFly = false;
-        cc.meatPoints = 3;
+        template.bodySize = .5f;
+        template.stowFoodInDen = true;
+        template.shortcutSegments = 2;
+        template.grasps = 1;
+        template.visualRadius = 800f;
+        template.movementBasedVision = 0.65f;
+        template.communityInfluence = 0.1f;
+        template.waterRelationship = CreatureTemplate.WaterRelationship.AirAndSurface;
+        template.waterPathingResistance = 2f;
+        template.canFly = false;
+        template.meatPoints = 3;
         // Zero marks this slime as no threat to the player. It also sets no Eats entry for Slugcat
         // or Scavenger, unlike the green slime.
-        cc.dangerousToPlayer = 0.0f;
-        return cc;
+        template.dangerousToPlayer = 0.0f;
+        return template;
     }
     public override void EstablishRelationships()
     {
         // The quantified Ignores/IgnoredBy pass must come before the specific rules, so that a
         // later rule for the same type overrides it.
-        Relationships simul = new(YellowSlime);
-        foreach (CreatureTemplate cc in StaticWorld.creatureTemplates)
+        Relationships relationships = new(YellowSlime);
+        foreach (CreatureTemplate template in StaticWorld.creatureTemplates)
         {
-            if (cc.quantified)
+            if (template.quantified)
             {
-                simul.Ignores(cc.type);
-                simul.IgnoredBy(cc.type);
+                relationships.Ignores(template.type);
+                relationships.IgnoredBy(template.type);
             }
         }
 
-        simul.Eats(CreatureTemplate.Type.LizardTemplate, 0.6f);
-        simul.Eats(CreatureTemplate.Type.BigSpider, 0.5f);
-        simul.Eats(CreatureTemplate.Type.SpitterSpider, 0.5f);
-        simul.Eats(CreatureTemplate.Type.Salamander, 0.7f);
-        simul.Eats(CreatureTemplate.Type.LanternMouse, 0.8f);
-        simul.Eats(CreatureTemplate.Type.TubeWorm, 0.5f);
-        simul.Eats(CreatureTemplate.Type.DropBug, 0.5f);
-        simul.Eats(CreatureTemplate.Type.JetFish, 0.3f);
-        simul.Eats(CreatureTemplate.Type.SmallCentipede, 0.8f);
-        simul.Eats(CreatureTemplate.Type.VultureGrub, 0.8f);
-        simul.Eats(CreatureTemplate.Type.EggBug, 0.5f);
-        simul.Eats(CreatureTemplate.Type.Hazer, 0.8f);
-        simul.Eats(CreatureTemplate.Type.Leech, 0.1f);
-        simul.Eats(CreatureTemplate.Type.SeaLeech, 0.1f);
-        simul.Intimidates(CreatureTemplate.Type.CicadaA, 0.3f);
-        simul.EatenBy(CreatureTemplate.Type.LizardTemplate, 0.8f);
-        simul.EatenBy(CreatureTemplate.Type.Salamander, 0.8f);
-        simul.EatenBy(CreatureTemplate.Type.SpitterSpider, 0.6f);
-        simul.EatenBy(CreatureTemplate.Type.DropBug, 1f);
-        simul.EatenBy(CreatureTemplate.Type.Vulture, 0.3f);
-        simul.EatenBy(CreatureTemplate.Type.KingVulture, 0.3f);
-        simul.Fears(CreatureTemplate.Type.BrotherLongLegs, 1f);
-        simul.Fears(CreatureTemplate.Type.DaddyLongLegs, 1f);
-        simul.Fears(CreatureTemplate.Type.Vulture, 0.7f);
-        simul.Fears(CreatureTemplate.Type.KingVulture, 0.9f);
-        simul.Fears(CreatureTemplate.Type.PoleMimic, 0.8f);
-        simul.Fears(CreatureTemplate.Type.TentaclePlant, 0.8f);
-        simul.Fears(CreatureTemplate.Type.MirosBird, 1f);
-        simul.Fears(CreatureTemplate.Type.BigEel, 1f);
+        relationships.Eats(CreatureTemplate.Type.LizardTemplate, 0.6f);
+        relationships.Eats(CreatureTemplate.Type.BigSpider, 0.5f);
+        relationships.Eats(CreatureTemplate.Type.SpitterSpider, 0.5f);
+        relationships.Eats(CreatureTemplate.Type.Salamander, 0.7f);
+        relationships.Eats(CreatureTemplate.Type.LanternMouse, 0.8f);
+        relationships.Eats(CreatureTemplate.Type.TubeWorm, 0.5f);
+        relationships.Eats(CreatureTemplate.Type.DropBug, 0.5f);
+        relationships.Eats(CreatureTemplate.Type.JetFish, 0.3f);
+        relationships.Eats(CreatureTemplate.Type.SmallCentipede, 0.8f);
+        relationships.Eats(CreatureTemplate.Type.VultureGrub, 0.8f);
+        relationships.Eats(CreatureTemplate.Type.EggBug, 0.5f);
+        relationships.Eats(CreatureTemplate.Type.Hazer, 0.8f);
+        relationships.Eats(CreatureTemplate.Type.Leech, 0.1f);
+        relationships.Eats(CreatureTemplate.Type.SeaLeech, 0.1f);
+        relationships.Intimidates(CreatureTemplate.Type.CicadaA, 0.3f);
+        relationships.EatenBy(CreatureTemplate.Type.LizardTemplate, 0.8f);
+        relationships.EatenBy(CreatureTemplate.Type.Salamander, 0.8f);
+        relationships.EatenBy(CreatureTemplate.Type.SpitterSpider, 0.6f);
+        relationships.EatenBy(CreatureTemplate.Type.DropBug, 1f);
+        relationships.EatenBy(CreatureTemplate.Type.Vulture, 0.3f);
+        relationships.EatenBy(CreatureTemplate.Type.KingVulture, 0.3f);
+        relationships.Fears(CreatureTemplate.Type.BrotherLongLegs, 1f);
+        relationships.Fears(CreatureTemplate.Type.DaddyLongLegs, 1f);
+        relationships.Fears(CreatureTemplate.Type.Vulture, 0.7f);
+        relationships.Fears(CreatureTemplate.Type.KingVulture, 0.9f);
+        relationships.Fears(CreatureTemplate.Type.PoleMimic, 0.8f);
+        relationships.Fears(CreatureTemplate.Type.TentaclePlant, 0.8f);
+        relationships.Fears(CreatureTemplate.Type.MirosBird, 1f);
+        relationships.Fears(CreatureTemplate.Type.BigEel, 1f);
         // Unlike the green slime, it also fears these larger lizards even though it eats
         // LizardTemplate.
-        simul.Fears(CreatureTemplate.Type.GreenLizard, 0.8f);
-        simul.Fears(CreatureTemplate.Type.RedLizard, 0.8f);
-        simul.FearedBy(CreatureTemplate.Type.Spider, 0.6f);
-        simul.FearedBy(CreatureTemplate.Type.BigSpider, 0.6f);
+        relationships.Fears(CreatureTemplate.Type.GreenLizard, 0.8f);
+        relationships.Fears(CreatureTemplate.Type.RedLizard, 0.8f);
+        relationships.FearedBy(CreatureTemplate.Type.Spider, 0.6f);
+        relationships.FearedBy(CreatureTemplate.Type.BigSpider, 0.6f);
         // Scavengers are only made uneasy, not afraid as they are of the green slime.
-        simul.MakesUncomfortable(CreatureTemplate.Type.Scavenger, 0.4f);
+        relationships.MakesUncomfortable(CreatureTemplate.Type.Scavenger, 0.4f);
         // Types from More Slugcats are referenced only when that mod is enabled.
         if (ModManager.MSC)
         {
-            simul.Eats(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.MotherSpider, 0.5f);
-            simul.Eats(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.Yeek, 0.8f);
-            simul.Eats(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.JungleLeech, 0.1f);
-            simul.EatenBy(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.MirosVulture, 0.3f);
-            simul.EatenBy(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.TrainLizard, 0.6f);
-            simul.Fears(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.TerrorLongLegs, 1f);
-            simul.Fears(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.MirosVulture, 1f);
-            simul.Fears(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.HunterDaddy, 1f);
-            simul.Fears(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.StowawayBug, 1f);
-            simul.Fears(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.BigJelly, 1f);
-            simul.Fears(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.Inspector, 0.8f);
-            simul.Fears(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.SpitLizard, 0.8f);
-            simul.Fears(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.EelLizard, 0.8f);
-            simul.Fears(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.TrainLizard, 0.8f);
-            simul.MakesUncomfortable(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.ScavengerElite, 0.4f);
-            simul.MakesUncomfortable(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.ScavengerKing, 0.4f);
+            relationships.Eats(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.MotherSpider, 0.5f);
+            relationships.Eats(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.Yeek, 0.8f);
+            relationships.Eats(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.JungleLeech, 0.1f);
+            relationships.EatenBy(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.MirosVulture, 0.3f);
+            relationships.EatenBy(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.TrainLizard, 0.6f);
+            relationships.Fears(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.TerrorLongLegs, 1f);
+            relationships.Fears(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.MirosVulture, 1f);
+            relationships.Fears(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.HunterDaddy, 1f);
+            relationships.Fears(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.StowawayBug, 1f);
+            relationships.Fears(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.BigJelly, 1f);
+            relationships.Fears(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.Inspector, 0.8f);
+            relationships.Fears(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.SpitLizard, 0.8f);
+            relationships.Fears(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.EelLizard, 0.8f);
+            relationships.Fears(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.TrainLizard, 0.8f);
+            relationships.MakesUncomfortable(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.ScavengerElite, 0.4f);
+            relationships.MakesUncomfortable(MoreSlugcats.MoreSlugcatsEnums.CreatureTemplateType.ScavengerKing, 0.4f);
         }
     }
 
