@@ -32,7 +32,7 @@ namespace Slimes
         public bool eatPlayer;
         public int grabCD;
         public Creature.Grasp grasp;
-        public Player GetPlayer;
+        public Player heldPlayer;
         public bool playerEscaped;
         public bool grabPlayer;
         public int grabCounter;
@@ -242,11 +242,11 @@ namespace Slimes
                     Grab(grabbedObject, 0, grabbedChunk, Grasp.Shareability.CanOnlyShareWithNonExclusive, 0.6f, false, false);
                     // Any slime's grasp on the player is taken as the danger grasp, not
                     // necessarily this slime's own.
-                    foreach (Grasp g in GetPlayer.grabbedBy)
+                    foreach (Grasp g in heldPlayer.grabbedBy)
                     {
                         if (g.grabber is Slime)
                         {
-                            GetPlayer.dangerGrasp = g;
+                            heldPlayer.dangerGrasp = g;
                             fakeRelease = false;
                         }
                     }
@@ -254,7 +254,7 @@ namespace Slimes
                 }
                 if (grabCounter >= 28)
                 {
-                    GetPlayer.dangerGrasp = null;
+                    heldPlayer.dangerGrasp = null;
                     fakeRelease = true;
                     grabCounter = 0;
                 }
@@ -403,12 +403,9 @@ namespace Slimes
             {
                 Vector2 targetPos = AI.aimForChunk.pos;
                 // The shot travels along the straight line to the aimed chunk at speed 44.
-                Vector2 horizontalDir = Custom.DirVec(firstChunk.pos, targetPos).normalized;
-                float tileDistance = Vector2.Distance(firstChunk.pos, targetPos);
-                Vector2 upwardAddition = new Vector2(0f, Mathf.Lerp(0f, 1f, Mathf.InverseLerp(0f, 300f, tileDistance)));
-                Vector2 shootDir = (horizontalDir + upwardAddition).normalized;
+                Vector2 aimDir = Custom.DirVec(firstChunk.pos, targetPos).normalized;
 
-                room.AddObject(new SlimeSpit(firstChunk.pos, horizontalDir * 44f, this));
+                room.AddObject(new SlimeSpit(firstChunk.pos, aimDir * 44f, this));
                 if (spitTimes < setSpitTimes - 1)
                 {
                     spitCount = creatureType == "Red Slime" ? 10 : 15;
@@ -502,9 +499,9 @@ namespace Slimes
             // and fear is maxed.
             if (!this.tunnelCrawlingMode && (this.room.GetTile(this.mainBodyChunk.pos).wormGrass || this.AI.stranded) && UnityEngine.Random.value < 0.2f)
             {
-                Vector2 vector = new Vector2(Mathf.Sign(this.firstChunk.pos.x - this.room.MiddleOfTile(this.AI.pathFinder.GetDestination).x), 0f);
+                Vector2 awayFromDestination = new Vector2(Mathf.Sign(this.firstChunk.pos.x - this.room.MiddleOfTile(this.AI.pathFinder.GetDestination).x), 0f);
 
-                Vector2 hopDir = new Vector2(Mathf.Lerp(UnityEngine.Random.Range(-1f, 1f), vector.x, 0.3f) * 30f, 0f);
+                Vector2 hopDir = new Vector2(Mathf.Lerp(UnityEngine.Random.Range(-1f, 1f), awayFromDestination.x, 0.3f) * 30f, 0f);
                 if (room.GetTile(mainBodyChunk.pos).wormGrass)
                 {
                     hopDir.x *= 2;
@@ -530,7 +527,7 @@ namespace Slimes
                 {
                     // Floors are passed through only when the next tile is not above the current
                     // one, so a descending path can drop through platforms.
-                    this.GoThroughFloors = (float)followingConnection.destinationCoord.y <= (float)this.abstractCreature.pos.y;
+                    this.GoThroughFloors = followingConnection.destinationCoord.y <= this.abstractCreature.pos.y;
                 }
 
                 if (!abstractCreature.controlled && (followingConnection.type == MovementConnection.MovementType.DropToFloor ||
@@ -538,9 +535,9 @@ namespace Slimes
                     followingConnection.type == MovementConnection.MovementType.DropToClimb ||
                     followingConnection.type == MovementConnection.MovementType.ReachDown))
                 {
-                    Vector2 vector2 = Custom.DirVec(this.firstChunk.pos, this.room.MiddleOfTile(followingConnection.destinationCoord));
-                    vector2.y = 0f;
-                    Hop(this.firstChunk.pos, this.room.MiddleOfTile(followingConnection.destinationCoord) + vector2 + new Vector2(0f, 5f));
+                    Vector2 dropDir = Custom.DirVec(this.firstChunk.pos, this.room.MiddleOfTile(followingConnection.destinationCoord));
+                    dropDir.y = 0f;
+                    Hop(this.firstChunk.pos, this.room.MiddleOfTile(followingConnection.destinationCoord) + dropDir + new Vector2(0f, 5f));
                 }
                 else if (followingConnection.type == MovementConnection.MovementType.Standard ||
                     followingConnection.type == MovementConnection.MovementType.Slope ||
@@ -576,12 +573,11 @@ namespace Slimes
 
                         Vector2 tile = this.room.MiddleOfTile(followingConnection.DestTile);
                         Vector2 vel = Custom.DirVec(this.firstChunk.pos, tile) * 2f;
-                        float temp_y = vel.y;
 
                         // Without a graphics module, the push fades out as the slime closes in: it
                         // scales from 0 at 3 units to full at 15 units away.
                         if (this.graphicsModule == null)
-                            this.firstChunk.vel = (vel + new Vector2(0f, this.gravity * (2f * Mathf.InverseLerp(-1f, 1f, temp_y)))) * Mathf.InverseLerp(3f, 15f, Vector2.Distance(this.firstChunk.pos, tile));
+                            this.firstChunk.vel = (vel + new Vector2(0f, this.gravity * (2f * Mathf.InverseLerp(-1f, 1f, vel.y)))) * Mathf.InverseLerp(3f, 15f, Vector2.Distance(this.firstChunk.pos, tile));
                         else
                         {
                             this.firstChunk.vel = vel;
@@ -620,8 +616,7 @@ namespace Slimes
                             destinationVect.Normalize();
                             myVel += destinationVect * 2f;
                             this.firstChunk.vel = myVel * 0.8f;
-                            float num2 = Mathf.InverseLerp(0.4f, 1f, this.Submersion);
-                            this.firstChunk.vel += new Vector2(0f, num2);
+                            this.firstChunk.vel += new Vector2(0f, Mathf.InverseLerp(0.4f, 1f, this.Submersion));
                         }
 
 
@@ -743,7 +738,7 @@ namespace Slimes
                         {
                             return;
                         }
-                        this.enteringShortCut = new IntVector2?(followingConnection.StartTile);
+                        this.enteringShortCut = followingConnection.StartTile;
                         if (followingConnection.type == MovementConnection.MovementType.NPCTransportation)
                         {
                             NPCTransportationDestination = followingConnection.destinationCoord;
@@ -803,16 +798,16 @@ namespace Slimes
                 {
                     vector.y = 4f;
                 }
-                float num = 1f;
+                float strength = 1f;
 
 
                 if (!forced && !calledFromJump)
                 {
                     // Ordinary hops vary in strength between 40% and 100%; forced hops and jumps
                     // use full strength.
-                    num = UnityEngine.Random.Range(0.4f, 1f);
+                    strength = UnityEngine.Random.Range(0.4f, 1f);
                 }
-                Vector2 hopVel = new Vector2(vector.x * 1.42f, vector.y) * num;
+                Vector2 hopVel = new Vector2(vector.x * 1.42f, vector.y) * strength;
                 if (this.mainBodyChunk.submersion > 0.2f)
                 {
                     hopVel *= 0.35f;
@@ -879,18 +874,16 @@ namespace Slimes
                 }
             }
 
-            float mod = 1f;
-
             bool solidPlatformCondition = 
                 (room.GetTile(Pos + new Vector2(0, -(bodySize + 10f))).Terrain == Room.Tile.TerrainType.Solid ||
-                room.GetTile(Pos + new Vector2(0f - this.mainBodyChunk.rad * mod, -bodySize - 5f)).Terrain == Room.Tile.TerrainType.Solid) 
+                room.GetTile(Pos + new Vector2(-this.mainBodyChunk.rad, -bodySize - 5f)).Terrain == Room.Tile.TerrainType.Solid) 
                 || 
-                room.GetTile(Pos + new Vector2(this.mainBodyChunk.rad * mod, -bodySize - 5f)).Terrain == Room.Tile.TerrainType.Solid;
+                room.GetTile(Pos + new Vector2(this.mainBodyChunk.rad, -bodySize - 5f)).Terrain == Room.Tile.TerrainType.Solid;
 
             bool slopePlatformCondition =
                 (room.GetTile(Pos + new Vector2(0, -(bodySize + 10f))).Terrain == Room.Tile.TerrainType.Slope ||
-                room.GetTile(Pos + new Vector2(0f - this.mainBodyChunk.rad * mod, -bodySize - 5f)).Terrain == Room.Tile.TerrainType.Slope) || 
-                room.GetTile(Pos + new Vector2(this.mainBodyChunk.rad * mod, -bodySize - 5f)).Terrain == Room.Tile.TerrainType.Slope;
+                room.GetTile(Pos + new Vector2(-this.mainBodyChunk.rad, -bodySize - 5f)).Terrain == Room.Tile.TerrainType.Slope) || 
+                room.GetTile(Pos + new Vector2(this.mainBodyChunk.rad, -bodySize - 5f)).Terrain == Room.Tile.TerrainType.Slope;
 
             bool floorPlatformCondition = false;
             bool inWater = this.Submersion > 0.7f;
@@ -903,8 +896,8 @@ namespace Slimes
 
             bool floorCondition =
                 (room.GetTile(Pos + new Vector2(0f, -bodySize - 5f)).Terrain == Room.Tile.TerrainType.Floor ||
-                room.GetTile(Pos + new Vector2(0f - this.mainBodyChunk.rad * mod, -bodySize - 5f)).Terrain == Room.Tile.TerrainType.Floor) ||
-                room.GetTile(Pos + new Vector2(this.mainBodyChunk.rad * mod, -bodySize - 5f)).Terrain == Room.Tile.TerrainType.Floor;
+                room.GetTile(Pos + new Vector2(-this.mainBodyChunk.rad, -bodySize - 5f)).Terrain == Room.Tile.TerrainType.Floor) ||
+                room.GetTile(Pos + new Vector2(this.mainBodyChunk.rad, -bodySize - 5f)).Terrain == Room.Tile.TerrainType.Floor;
 
             return (!this.GoThroughFloors && floorCondition) || solidPlatformCondition || slopePlatformCondition || floorPlatformCondition || inWater;
         }
@@ -994,7 +987,7 @@ namespace Slimes
                 // only a light bite of 0.01 damage.
                 if (grabbedCreature is Player grabbedPlayer)
                 {
-                    GetPlayer = grabbedPlayer;
+                    heldPlayer = grabbedPlayer;
 
                     foreach (Grasp g in grabbedPlayer.grabbedBy)
                     {
