@@ -78,7 +78,7 @@ public class SlimeAI : ArtificialIntelligence, Creature.IUseARelationshipTracker
 
     public WorldCoordinate CurrentIdlePos;
 
-    public int idleBordomCountdown;
+    public int idleBoredomCountdown;
 
     public float fearCounter;
 
@@ -126,8 +126,8 @@ public class SlimeAI : ArtificialIntelligence, Creature.IUseARelationshipTracker
         // Boredom only counts down while the destination is in this room and the slime is not
         // hunting, so travel between rooms does not trigger a new idle spot.
         if (creature.abstractAI.destination.room == slime.room.abstractRoom.index && behavior != Behavior.Hunt)
-			idleBordomCountdown--;
-		if (idleBordomCountdown <= 0)
+			idleBoredomCountdown--;
+		if (idleBoredomCountdown <= 0)
 			getNewIdlePos(20);
 		// Allow paths the slime could not return from when it is stranded, has no den, cannot get
 		// back from the den, or the threat is near maximum, so fleeing is not blocked by den
@@ -137,12 +137,12 @@ public class SlimeAI : ArtificialIntelligence, Creature.IUseARelationshipTracker
 		// 0.1, threat 2 to weight 1, eased by the 0.5 exponent.
 		utilityComparer.GetUtilityTracker(threatTracker).weight = Custom.LerpMap(threatTracker.ThreatOfTile(creature.pos, true), 0.1f, 2f, 0.1f, 1f, 0.5f);
 		// When no module reaches 0.02 utility, and a hunting slime has no prey left, the slime goes
-		// Idle; coming back to Idle from another mode resets idleBordomCountdown to 120.
-		if (utilityComparer.HighestUtility() < 0.02f && (!(behavior == Behavior.Hunt) || preyTracker.MostAttractivePrey == null))
+		// Idle; coming back to Idle from another mode resets idleBoredomCountdown to 120.
+		if (utilityComparer.HighestUtility() < 0.02f && (behavior != Behavior.Hunt || preyTracker.MostAttractivePrey == null))
 		{
             if (behavior != Behavior.Idle)
             {
-                idleBordomCountdown = 120;
+                idleBoredomCountdown = 120;
             }
             behavior = Behavior.Idle;
         }
@@ -151,7 +151,7 @@ public class SlimeAI : ArtificialIntelligence, Creature.IUseARelationshipTracker
 			AIModule highestUtilityModule = utilityComparer.HighestUtilityModule();
 			// Priority when a module wins: StuckTracker, then RainTracker, then ThreatTracker,
 			// then PreyTracker; any other module leaves behavior as it was.
-			behavior = ((highestUtilityModule is StuckTracker) ? Behavior.GetUnstuck : ((!(highestUtilityModule is RainTracker)) ? ((!(highestUtilityModule is ThreatTracker)) ? ((!(highestUtilityModule is PreyTracker)) ? behavior : Behavior.Hunt) : Behavior.Fear) : Behavior.EscapeRain));
+			behavior = highestUtilityModule is StuckTracker ? Behavior.GetUnstuck : highestUtilityModule is RainTracker ? Behavior.EscapeRain : highestUtilityModule is ThreatTracker ? Behavior.Fear : highestUtilityModule is PreyTracker ? Behavior.Hunt : behavior;
 		}
 		if (behavior == Behavior.Idle)
 		{
@@ -167,7 +167,7 @@ public class SlimeAI : ArtificialIntelligence, Creature.IUseARelationshipTracker
 			fearCounter += 0.005f;
             if (fearCounter > 1f)
 				fearCounter = 1f;
-			idleBordomCountdown = 40;
+			idleBoredomCountdown = 40;
 			focusCreature = null;
 			if (slime.OnGround)
 				creature.abstractAI.SetDestination(threatTracker.FleeTo(creature.pos, 10, 90, true));
@@ -176,10 +176,10 @@ public class SlimeAI : ArtificialIntelligence, Creature.IUseARelationshipTracker
             // direction.
             if (threatTracker.mostThreateningCreature != null && threatTracker.mostThreateningCreature.BestGuessForPosition().room == slime.room.abstractRoom.index && Vector2.Distance(slime.mainBodyChunk.pos, slime.room.MiddleOfTile(threatTracker.mostThreateningCreature.BestGuessForPosition().Tile)) < 80f && UnityEngine.Random.value < 0.6f)
 			{
-				Vector2 _velocity = Custom.DirVec(default(Vector2), slime.mainBodyChunk.vel);
-				_velocity.x *= 10f;
-				_velocity.y *= 25f;
-				slime.Hop(slime.mainBodyChunk.pos, slime.mainBodyChunk.pos + _velocity, false, false, false);
+				Vector2 hopDir = Custom.DirVec(default(Vector2), slime.mainBodyChunk.vel);
+				hopDir.x *= 10f;
+				hopDir.y *= 25f;
+				slime.Hop(slime.mainBodyChunk.pos, slime.mainBodyChunk.pos + hopDir, false, false, false);
 			}
         }
 		else if (behavior == Behavior.EscapeRain)
@@ -188,13 +188,13 @@ public class SlimeAI : ArtificialIntelligence, Creature.IUseARelationshipTracker
             if (fearCounter > 1f)
 				fearCounter = 1f;
 			focusCreature = null;
-			idleBordomCountdown = 40;
+			idleBoredomCountdown = 40;
 			if (denFinder.GetDenPosition().HasValue)
 				creature.abstractAI.SetDestination(denFinder.GetDenPosition().Value);
         }
 		else if (behavior == Behavior.GetUnstuck)
 		{
-			idleBordomCountdown = 40;
+			idleBoredomCountdown = 40;
 			creature.abstractAI.SetDestination(stuckTracker.getUnstuckPosCalculator.unstuckGoalPosition);
             // Tile coordinates are scaled by 20 to world units; the hop aims 60 units above the
             // unstuck tile with up to 10 units of horizontal jitter.
@@ -202,7 +202,7 @@ public class SlimeAI : ArtificialIntelligence, Creature.IUseARelationshipTracker
 		}
 		else
 		{
-            if (!(behavior == Behavior.Hunt))
+            if (behavior != Behavior.Hunt)
                 return;
             if (preyTracker.MostAttractivePrey != null)
             {
@@ -244,29 +244,29 @@ public class SlimeAI : ArtificialIntelligence, Creature.IUseARelationshipTracker
 	public float IdlePosScore(IntVector2 pos)
 	{
 		WorldCoordinate worldCoordinate = new WorldCoordinate(slime.room.abstractRoom.index, pos.x, pos.y, -1);
-		float num = 1000f;
+		float score = 1000f;
 		// Each noise source within 40 units adds 200, falling linearly to 0 at 400 units; the
 		// total is capped at 1000 below.
 		for (int i = 0; i < noiseTracker.sources.Count; i++)
-			num += Custom.LerpMap(Mathf.Clamp(Vector2.Distance(slime.room.MiddleOfTile(pos), noiseTracker.sources[i].pos), 40f, 400f), 40f, 400f, 200f, 0f);
+			score += Custom.LerpMap(Mathf.Clamp(Vector2.Distance(slime.room.MiddleOfTile(pos), noiseTracker.sources[i].pos), 40f, 400f), 40f, 400f, 200f, 0f);
         if (pathFinder.CoordinateReachable(worldCoordinate) && !pathFinder.CoordinateReachableAndGetbackable(worldCoordinate))
-			num *= 0.8f;
+			score *= 0.8f;
         if (threatTracker.mostThreateningCreature != null && threatTracker.mostThreateningCreature.BestGuessForPosition().room == worldCoordinate.room)
-            num /= Mathf.InverseLerp(400f, 100f, Vector2.Distance(threatTracker.mostThreateningCreature.BestGuessForPosition().Tile.ToVector2(), worldCoordinate.Tile.ToVector2()));
+            score /= Mathf.InverseLerp(400f, 100f, Vector2.Distance(threatTracker.mostThreateningCreature.BestGuessForPosition().Tile.ToVector2(), worldCoordinate.Tile.ToVector2()));
         // Only floor tiles qualify: the tile must be open with a solid tile directly below, and
         // not worm grass; otherwise the score is 0.
         if (!(!slime.room.GetTile(pos).Solid && slime.room.GetTile(new IntVector2(pos.x, pos.y - 1)).Solid) || slime.room.GetTile(pos).wormGrass)
-			num = 0f;
-		if (num > 1000f)
-			num = 1000f;
-		return num;
+			score = 0f;
+		if (score > 1000f)
+			score = 1000f;
+		return score;
 	}
 
 	public override void NewRoom(Room room)
 	{
 		base.NewRoom(room);
 		roomInterest = UnityEngine.Random.Range(3, 7);
-		idleBordomCountdown = 0;
+		idleBoredomCountdown = 0;
 		CurrentIdlePos = slime.abstractCreature.pos;
 	}
 
@@ -280,25 +280,25 @@ public class SlimeAI : ArtificialIntelligence, Creature.IUseARelationshipTracker
 			return;
 		}
 		roomInterest--;
-		WorldCoordinate c = CurrentIdlePos;
-		float num = 0f;
+		WorldCoordinate bestPos = CurrentIdlePos;
+		float bestScore = 0f;
         for (int i = 0; i < chances; i++)
         {
-			IntVector2 intVector = slime.room.RandomTile();
-			float num2 = IdlePosScore(intVector);
-			if (num2 > num)
+			IntVector2 tile = slime.room.RandomTile();
+			float score = IdlePosScore(tile);
+			if (score > bestScore)
 			{
-				c = new WorldCoordinate(slime.room.abstractRoom.index, intVector.x, intVector.y, -1);
-				num = num2;
+				bestPos = new WorldCoordinate(slime.room.abstractRoom.index, tile.x, tile.y, -1);
+				bestScore = score;
 				// A perfect 1000 score cannot be beaten, so sampling stops early.
-				if (num2 == 1000f)
+				if (score == 1000f)
 					break;
 			}
         }
 		// Next idle period is 400 to 900 frames plus 800 for an energy of 0 down to 300 for an
 		// energy of 1, e.g. 650 + 550 = 1200 at energy 0.5.
-		idleBordomCountdown = (int)(UnityEngine.Random.Range(400f, 900f) + Mathf.Lerp(800f, 300f, slime.abstractCreature.personality.energy));
-		CurrentIdlePos = c;
+		idleBoredomCountdown = (int)(UnityEngine.Random.Range(400f, 900f) + Mathf.Lerp(800f, 300f, slime.abstractCreature.personality.energy));
+		CurrentIdlePos = bestPos;
 	}
 
 	public override float VisualScore(Vector2 lookAtPoint, float targetSpeed)
@@ -353,15 +353,15 @@ public class SlimeAI : ArtificialIntelligence, Creature.IUseARelationshipTracker
 	{
 		if (slime.abstractCreature.abstractAI.destination.room == slime.room.abstractRoom.index)
 		{
-			int num = slime.AI.threatTracker.FindMostAttractiveExit();
-			if (num > -1 && num < slime.room.abstractRoom.nodes.Length && slime.room.abstractRoom.nodes[num].type == AbstractRoomNode.Type.Exit)
+			int exit = slime.AI.threatTracker.FindMostAttractiveExit();
+			if (exit > -1 && exit < slime.room.abstractRoom.nodes.Length && slime.room.abstractRoom.nodes[exit].type == AbstractRoomNode.Type.Exit)
 			{
 				// The migration target node is the exit in the neighbouring room that leads back
 				// here; -1 means no such connection.
-				int num2 = slime.room.world.GetAbstractRoom(slime.room.abstractRoom.connections[num]).ExitIndex(slime.room.abstractRoom.index);
-				if (num2 > -1)
+				int entrance = slime.room.world.GetAbstractRoom(slime.room.abstractRoom.connections[exit]).ExitIndex(slime.room.abstractRoom.index);
+				if (entrance > -1)
 				{
-					slime.AI.creature.abstractAI.MigrateTo(new WorldCoordinate(slime.room.abstractRoom.connections[num], -1, -1, num2));
+					slime.AI.creature.abstractAI.MigrateTo(new WorldCoordinate(slime.room.abstractRoom.connections[exit], -1, -1, entrance));
 				}
 			}
 		}

@@ -128,7 +128,7 @@ public class SlimeBehaviourTests
         var room = Given.Room();
         var slime = Given.Spawn<Slime>(room, "gslm", 3);
         slime.AI.CurrentIdlePos = room.GetWorldCoordinate(new IntVector2(3, 5));
-        slime.AI.idleBordomCountdown = 10000;
+        slime.AI.idleBoredomCountdown = 10000;
 
         bool unstuck = false, left = false;
         for (int i = 0; i < 300 && !left; i++)
@@ -147,7 +147,7 @@ public class SlimeBehaviourTests
         var room = Given.Room();
         var crawler = Given.Spawn<Slime>(room, "gslm", 5);
         crawler.AI.CurrentIdlePos = room.GetWorldCoordinate(new IntVector2(1, 1));
-        crawler.AI.idleBordomCountdown = 10000;
+        crawler.AI.idleBoredomCountdown = 10000;
         Host.Run(room, 5);
         Assert.True(crawler.tunnelCrawlingMode);
         Host.Run(room, 100);
@@ -156,7 +156,7 @@ public class SlimeBehaviourTests
         room = Given.Room();
         var traveller = Given.Spawn<Slime>(room, "yslm", 0);
         traveller.AI.CurrentIdlePos = room.GetWorldCoordinate(new IntVector2(27, 1));
-        traveller.AI.idleBordomCountdown = 10000;
+        traveller.AI.idleBoredomCountdown = 10000;
         Host.Run(room, 3);
         Assert.True(traveller.inShortcut);
         Host.Run(room, 20);
@@ -224,9 +224,9 @@ public class SlimeBehaviourTests
         Assert.Equal(SlimeAI.Behavior.Hunt, slime.AI.behavior);
 
         slugcat.Destroy();
-        slime.AI.idleBordomCountdown = 7;
+        slime.AI.idleBoredomCountdown = 7;
         Host.Run(room, 1);
-        Assert.Equal((SlimeAI.Behavior.Idle, 120), (slime.AI.behavior, slime.AI.idleBordomCountdown));
+        Assert.Equal((SlimeAI.Behavior.Idle, 120), (slime.AI.behavior, slime.AI.idleBoredomCountdown));
     }
 }
 
