@@ -21,7 +21,7 @@ namespace Slimes
         private readonly float sizeFac;
         private float size;
         private RoomPalette roomPalette;
-        public Color spiriteColor;
+        public Color spriteColor;
         private FSprite[] sprites;
         private bool onGround;
         private bool wasInAir;
@@ -31,28 +31,28 @@ namespace Slimes
 
 
 
-        public SlimeGraphics(Slime Slime) : base(Slime, false)
+        public SlimeGraphics(Slime slime) : base(slime, false)
         {
             // Call the constructor of GraphicsModule showing this is our, uh, graphics.
 
-            slm = Slime;
+            slm = slime;
             customAtlases = new CustomAtlases();
 
 
 
             // Set the colors.
-            if (Slime.creatureType == "Large Slime")
-                spiriteColor = new Color(0.7f, 0.5f, 0.4f);
-            else if (Slime.creatureType == "Small Slime")
-                spiriteColor = new Color(UnityEngine.Random.Range(0f, 1f), UnityEngine.Random.Range(0f, 1f), UnityEngine.Random.Range(0f, 1f));
+            if (slime.creatureType == "Large Slime")
+                spriteColor = new Color(0.7f, 0.5f, 0.4f);
+            else if (slime.creatureType == "Small Slime")
+                spriteColor = new Color(UnityEngine.Random.Range(0f, 1f), UnityEngine.Random.Range(0f, 1f), UnityEngine.Random.Range(0f, 1f));
             else
-                spiriteColor = slm.color;
+                spriteColor = slm.color;
 
             // Keep Unity's shared random state so seeding from the creature ID below leaves later
             // random draws unaffected. The Small Slime colour above is drawn before seeding, so it
             // differs on each construction.
             Random.State state = UnityEngine.Random.state;
-            UnityEngine.Random.InitState(Slime.abstractCreature.ID.RandomSeed);
+            UnityEngine.Random.InitState(slime.abstractCreature.ID.RandomSeed);
             // Seeded from the creature ID, so the same creature always gets the same sizeFac.
             sizeFac = Custom.ClampedRandomVariation(0.8f, 0.2f, 0.5f);
             body = new Vector2[1, 3];
@@ -87,7 +87,7 @@ namespace Slimes
             Vector2 vector = Custom.RNV();
             for (int i = 0; i < body.GetLength(0); i++)
             {
-                body[i, 0] = slm.firstChunk.pos - vector * ((float)i);
+                body[i, 0] = slm.firstChunk.pos - vector * i;
                 body[i, 1] = body[i, 0];
 
                 // Clear the velocity so the body starts at rest.
@@ -109,15 +109,15 @@ namespace Slimes
             if (culled) return;
 
 
-            float num = body[0, 2].y;
+            float verticalSpeed = body[0, 2].y;
             // Vertical stretch from the body's vertical velocity, kept between 1 and 1.3. A
             // velocity of 4 gives 1.2, and 6 or more gives 1.3.
-            float value = Mathf.Clamp(1f + num * 0.05f, 1f, 1.3f);
+            float stretch = Mathf.Clamp(1f + verticalSpeed * 0.05f, 1f, 1.3f);
             onGround = (slm.bodyChunks[0].contactPoint.y < 0);
 
             if (!onGround)
             {
-                fallSpeed = num;
+                fallSpeed = verticalSpeed;
                 wasInAir = true;
             }
             else if (wasInAir)
@@ -136,9 +136,9 @@ namespace Slimes
                 // fallSpeed is negative after a fall and rises by 1 each frame. At size 2.3, -9
                 // gives 1 - 0.54/2.3 ≈ 0.77, and larger slimes squash less. Clamp returns exactly
                 // 1 once fallSpeed reaches 0, so the equality test below ends the squash.
-                value = Mathf.Clamp(1f + fallSpeed * 0.06f / size, 0.7f, 1f);
+                stretch = Mathf.Clamp(1f + fallSpeed * 0.06f / size, 0.7f, 1f);
 
-                if (value == 1f)
+                if (stretch == 1f)
                 {
                     fallSpeed = 0;
                     dropOnGround = false;
@@ -154,8 +154,8 @@ namespace Slimes
                 // Height is multiplied and width divided by the same factor, so the sprite
                 // squashes without growing. Each bite removes 35% of the size: two bites leave
                 // 0.3, and three or more clamp to 0.
-                sprites[i].scaleY = (size * value) * Mathf.Clamp(1f - slm.biteTimes * 0.35f, 0f, 1f);
-                sprites[i].scaleX = (size / value) * Mathf.Clamp(1f - slm.biteTimes * 0.35f, 0f, 1f);
+                sprites[i].scaleY = (size * stretch) * Mathf.Clamp(1f - slm.biteTimes * 0.35f, 0f, 1f);
+                sprites[i].scaleX = (size / stretch) * Mathf.Clamp(1f - slm.biteTimes * 0.35f, 0f, 1f);
             }
 
 
@@ -163,7 +163,7 @@ namespace Slimes
             {
                 // Collision radius shrinks down the chain. The first point gets 2.5 * sizeFac, for
                 // example 2 when sizeFac is 0.8.
-                SharedPhysics.TerrainCollisionData cd = new SharedPhysics.TerrainCollisionData(body[j, 0], body[j, 1], body[j, 2], (2.5f - (float)j * 0.5f) * this.sizeFac, default(IntVector2), slm.firstChunk.goThroughFloors);
+                SharedPhysics.TerrainCollisionData cd = new SharedPhysics.TerrainCollisionData(body[j, 0], body[j, 1], body[j, 2], (2.5f - j * 0.5f) * this.sizeFac, default(IntVector2), slm.firstChunk.goThroughFloors);
                 cd = SharedPhysics.VerticalCollision(slm.room, cd);
                 cd = SharedPhysics.HorizontalCollision(slm.room, cd);
                 cd = SharedPhysics.SlopesVertically(slm.room, cd);
@@ -182,18 +182,18 @@ namespace Slimes
                 {
                     // Pull the first point to 5 * sizeFac from the main chunk. Moving velocity
                     // along with position keeps it from springing back next frame.
-                    Vector2 vector5 = Custom.DirVec(body[j, 0], slm.firstChunk.pos) * (Vector2.Distance(body[j, 0], slm.firstChunk.pos) - 5f * sizeFac);
-                    body[j, 0] += vector5;
-                    body[j, 2] += vector5;
+                    Vector2 correction = Custom.DirVec(body[j, 0], slm.firstChunk.pos) * (Vector2.Distance(body[j, 0], slm.firstChunk.pos) - 5f * sizeFac);
+                    body[j, 0] += correction;
+                    body[j, 2] += correction;
                 }
                 else
                 {
                     // Later points share the correction equally with the point before them.
-                    Vector2 vector6 = Custom.DirVec(body[j, 0], body[j - 1, 0]) * (Vector2.Distance(body[j, 0], body[j - 1, 0]) - 5f * sizeFac);
-                    body[j, 0] += vector6 * 0.5f;
-                    body[j, 2] += vector6 * 0.5f;
-                    body[j - 1, 0] -= vector6 * 0.5f;
-                    body[j - 1, 2] -= vector6 * 0.5f;
+                    Vector2 correction = Custom.DirVec(body[j, 0], body[j - 1, 0]) * (Vector2.Distance(body[j, 0], body[j - 1, 0]) - 5f * sizeFac);
+                    body[j, 0] += correction * 0.5f;
+                    body[j, 2] += correction * 0.5f;
+                    body[j - 1, 0] -= correction * 0.5f;
+                    body[j - 1, 2] -= correction * 0.5f;
                 }
 
             }
@@ -214,10 +214,10 @@ namespace Slimes
             sLeaser.sprites[0] = (this.sprites[0] = new FSprite("Slime", true));
             sLeaser.sprites[0].scale = (this.sprites[0].scale = size);
 
-            sLeaser.sprites[0].color = (this.sprites[0].color = this.spiriteColor);
+            sLeaser.sprites[0].color = (this.sprites[0].color = this.spriteColor);
             sLeaser.sprites[1] = (this.sprites[1] = new FSprite("pixel", true));
 
-            sLeaser.sprites[1].scale = (this.sprites[0].scale = size);
+            sLeaser.sprites[1].scale = (this.sprites[1].scale = size);
             sLeaser.sprites[1].color = (this.sprites[1].color = Color.white);
 
             this.AddToContainer(sLeaser, rCam, null);
@@ -268,7 +268,7 @@ namespace Slimes
         {
             // Only the body sprite is darkened toward the palette black in dark spots.
             float f = slm.room.DarknessOfPoint(rCam, slm.firstChunk.pos);
-            sLeaser.sprites[0].color = Color.Lerp(spiriteColor, palette.blackColor, f);
+            sLeaser.sprites[0].color = Color.Lerp(spriteColor, palette.blackColor, f);
 
             base.ApplyPalette(sLeaser, rCam, palette);
         }
