@@ -28,7 +28,7 @@ sealed class GelFisob : Fisob
         }
         // The initializer runs after the constructor, so for loaded gel these fallbacks apply, not
         // the constructor's defaults.
-        GelAbstract result = new GelAbstract(world, saveData.Pos, saveData.ID)
+        return new GelAbstract(world, saveData.Pos, saveData.ID)
         {
             hue = float.TryParse(sData[0], out var h) ? h : 0f,
             saturation = float.TryParse(sData[1], out var s) ? s : 1f,
@@ -36,7 +36,6 @@ sealed class GelFisob : Fisob
             scaleY = float.TryParse(sData[3], out var sy) ? sy : 1f,
             damage = float.TryParse(sData[4], out var d) ? d : 0f
         };
-        return result;
     }
 
     public override ItemProperties? Properties(PhysicalObject forObject)
