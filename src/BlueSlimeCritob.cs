@@ -4,11 +4,8 @@ using Fisobs.Creatures;
 using Fisobs.Sandbox;
 using MoreSlugcats;
 using System.Collections.Generic;
-using System;
-using BepInEx;
 using RWCustom;
 using UnityEngine;
-using System.Security.Policy;
 using Fisobs.Properties;
 
 namespace Slimes;
